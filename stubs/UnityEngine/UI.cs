@@ -1,0 +1,22 @@
+// Stand-in for Unity's UI and scene manager: see UnityEngine.cs.
+namespace UnityEngine.UI
+{
+    public class Text : Component
+    {
+        public string text;
+        public Color color;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) => Engine.Load(sceneName);
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            Engine.Load(sceneName);
+            return new AsyncOperation();
+        }
+    }
+}
