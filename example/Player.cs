@@ -1,21 +1,28 @@
-// The start of Espatulas: it does the Unity player's part and no more. It builds the two scenes
-// that the scripts load, loads "startLoading", runs a frame of 0.1 s for each typed line, stands in
-// for the physics and the on-screen buttons, and prints what the screen shows.
+// The start of Espatulas: it does the Unity player's part and no more, a frame of 0.1 s a typed line.
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static System.Reflection.BindingFlags;
 
 public static class Player
 {
-    public static GameObject gamePlayUI, gameOverUI, aboutPopup, camera, top;
-    public static Text score, scoreGO, highScoreTitleGO, highScoreGO;
+    public static GameObject gamePlayUI, gameOverUI, aboutPopup;
+    public static Transform camera, top;
+    public static Text score, scoreGO, highScoreGO;
     public static Animator title, tapToDrop;
-    static GameObject offLimit;
-    static readonly List<GameObject> built = new(), settled = new();
+    static Collider offLimit;
+    static readonly GameObject pancakePrefab = new() { tag = "pancake" }, crownPrefab = new();
+
+    static Player()
+    {
+        pancakePrefab.AddComponent<Rigidbody>();
+        Serialize(pancakePrefab.AddComponent<pancake>(), "starFxPrefab", new GameObject());
+        crownPrefab.AddComponent<crown>();
+        Engine.scenes["startLoading"] = () => Add<homeLoading>();
+        Engine.scenes["gameplay"] = Gameplay;
+    }
 
     static void Main()
     {
@@ -24,106 +31,72 @@ public static class Player
         for (string line; (line = Console.ReadLine()) != null;) Console.WriteLine(Frame(line));
     }
 
-    public static void Start()
-    {
-        Engine.scenes["startLoading"] = () => Scene(() => New().AddComponent<homeLoading>());
-        Engine.scenes["gameplay"] = () => Scene(Gameplay);
-        SceneManager.LoadScene("startLoading");
-    }
+    public static void Start() => SceneManager.LoadScene("startLoading");
 
-    static GameObject[] Scene(Action build)
-    {
-        built.Clear();
-        build();
-        return built.ToArray();
-    }
-
-    static GameObject New(string tag = "Untagged")
-    {
-        var go = new GameObject { tag = tag };
-        built.Add(go);
-        return go;
-    }
-
-    // Sets the [SerializeField] fields of a script, as the scene would: name, value, name, value...
+    // Sets a script's [SerializeField] fields as the scene would.
     static void Serialize(object script, params object[] fields)
     {
         for (int i = 0; i < fields.Length; i += 2)
-            script.GetType().GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(script, fields[i + 1]);
+            script.GetType().GetField((string)fields[i], Instance | Public | NonPublic).SetValue(script, fields[i + 1]);
     }
+
+    static T Add<T>() where T : Component, new() => new GameObject().AddComponent<T>();
 
     static void Gameplay()
     {
-        camera = New();
-        camera.transform.position = new Vector3(0, 1.678f, 0);
-        top = New("plate");
-        offLimit = New("offLlimit");
-        offLimit.AddComponent<Collider>();
-        gamePlayUI = New();
-        score = New().AddComponent<Text>();
-        var gameTitle = New();
-        title = gameTitle.AddComponent<Animator>();
-        var tapHint = New();
-        tapToDrop = tapHint.AddComponent<Animator>();
-        gameOverUI = New();
-        aboutPopup = New();
+        camera = new GameObject().transform;
+        camera.position = new(0, 1.678f, 0);
+        top = new GameObject { tag = "plate" }.transform;
+        offLimit = new GameObject { tag = "offLlimit" }.AddComponent<Collider>();
+        offLimit.transform.position = new(0, -1, 0);
+        gamePlayUI = new GameObject();
+        score = Add<Text>();
+        title = Add<Animator>();
+        tapToDrop = Add<Animator>();
+        gameOverUI = new GameObject();
+        aboutPopup = new GameObject();
         aboutPopup.SetActive(false);
         Serialize(gameOverUI.AddComponent<gameOver>(), "aboutPopup", aboutPopup);
-        scoreGO = New().AddComponent<Text>();
-        highScoreTitleGO = New().AddComponent<Text>();
-        highScoreGO = New().AddComponent<Text>();
-        var pancakePrefab = new GameObject { tag = "pancake" };
-        pancakePrefab.AddComponent<Rigidbody>();
-        Serialize(pancakePrefab.AddComponent<pancake>(), "starFxPrefab", new GameObject());
-        var crownPrefab = new GameObject();
-        crownPrefab.AddComponent<crown>();
-        Serialize(New().AddComponent<gameController>(), "pancakesOverPlate", score, "gameTitle", gameTitle,
-            "gameTitleAnimator", title, "tapToDrop", tapHint, "tapToDropAnimator", tapToDrop,
-            "pancakesOverPlateGO", scoreGO, "highScoreTitleGO", highScoreTitleGO, "highScoreGO", highScoreGO,
+        scoreGO = Add<Text>();
+        highScoreGO = Add<Text>();
+        Serialize(Add<gameController>(), "pancakesOverPlate", score, "gameTitle", title.gameObject,
+            "gameTitleAnimator", title, "tapToDrop", tapToDrop.gameObject, "tapToDropAnimator", tapToDrop,
+            "pancakesOverPlateGO", scoreGO, "highScoreTitleGO", Add<Text>(), "highScoreGO", highScoreGO,
             "gamePlayUI", gamePlayUI, "gameOverUI", gameOverUI, "pancakesPrefab", pancakePrefab,
-            "crownPrefab", crownPrefab, "cameraTransform", camera.transform);
+            "crownPrefab", crownPrefab, "cameraTransform", camera);
     }
 
     static bool Shown(GameObject ui) => ui != null && ui.activeSelf;
 
-    public static GameObject Swinging() => Engine.objects.FirstOrDefault(go => go.GetComponent<Rigidbody>() is { isKinematic: true });
+    public static Transform Swinging() => Engine.objects.FirstOrDefault(go => go.GetComponent<Rigidbody>() is { isKinematic: true })?.transform;
 
     public static string Frame(string word)
     {
         if (word == "tap" && Shown(gamePlayUI)) gameController.instance.dropPancake();
-        var buttons = Shown(gameOverUI) ? gameOverUI.GetComponent<gameOver>() : null;
-        if (word == "restart") buttons?.restartGame();
-        if (word == "about") buttons?.aboutTheGame();
-        if (word == "close") buttons?.aboutTheGameClose();
+        var button = word switch { "restart" => "restartGame", "about" => "aboutTheGame", "close" => "aboutTheGameClose", _ => null };
+        if (button != null && Shown(gameOverUI)) Engine.Send(gameOverUI, button);
         Engine.Frame(0.1f, word == "up" ? [word] : []);
-        // The physics: a dropped pancake falls straight down onto the top of the stack, or past it.
-        foreach (var go in Engine.objects.Where(go => go.GetComponent<Rigidbody>() is { isKinematic: false } && !settled.Contains(go)).ToArray())
+        // The physics: a dropped pancake falls straight onto the stack's top, or past it.
+        foreach (var pancake in Engine.objects.Select(go => go.transform).Where(t => t.gameObject.GetComponent<Rigidbody>() is { isKinematic: false } && t.position.y > top.position.y).ToArray())
         {
-            settled.Add(go);
-            var position = go.transform.position;
-            if (Math.Abs(position.x - top.transform.position.x) > 0.3f)
-            {
-                Engine.Send(go, "OnTriggerEnter", offLimit.GetComponent<Collider>());
-                continue;
-            }
-            go.transform.position = new Vector3(position.x, top.transform.position.y + 0.1f, position.z);
-            Engine.Send(go, "OnCollisionEnter", new Collision { gameObject = top });
-            top = go;
+            var lands = Math.Abs(pancake.position.x - top.position.x) <= 0.3f;
+            pancake.position = lands ? new(pancake.position.x, top.position.y + 0.1f, 0) : offLimit.transform.position;
+            Engine.Send(pancake.gameObject, lands ? "OnCollisionEnter" : "OnTriggerEnter", lands ? new Collision(top.gameObject) : (object)offLimit);
+            top = lands ? pancake : top;
         }
         return Screen();
     }
 
     public static string Screen()
     {
-        if (!Shown(gamePlayUI) && !Shown(gameOverUI)) return "loading";
-        var line = $"score [{score.text}]";
+        if (gameController.instance == null) return "loading";
         var pancake = Swinging();
-        if (pancake != null) line += $" pancake x {pancake.transform.position.x:0.00} height {pancake.transform.position.y:0.00}";
-        line += $" camera {camera.transform.position.y:0.00} triggers [{string.Join(" ", title.fired.Concat(tapToDrop.fired))}]";
-        if (Shown(gamePlayUI)) return line + " | gameplay";
-        line += $" | game over: score {scoreGO.text}, high score {highScoreGO.text}";
-        var theCrown = Engine.objects.FirstOrDefault(go => go.GetComponent<crown>() != null);
-        if (theCrown != null) line += $", crown at {theCrown.transform.position.y:0.00} turned {theCrown.transform.rotation.eulerAngles.y:0}";
-        return line + (Shown(aboutPopup) ? ", about open" : "");
+        var theCrown = Engine.objects.FirstOrDefault(go => go.GetComponent<crown>() != null)?.transform;
+        return $"score [{score.text}]" + (pancake == null ? "" : $" pancake x {pancake.position.x:0.00} y {pancake.position.y:0.00}")
+            + $" camera {camera.position.y:0.00} triggers [{string.Join(" ", title.fired.Concat(tapToDrop.fired))}]"
+            + (Shown(gamePlayUI) ? " | gameplay" : "")
+            + (Shown(gameOverUI) ? $" | game over: score {scoreGO.text}, high score {highScoreGO.text}" : "")
+            + (theCrown == null ? "" : $", crown at {theCrown.position.y:0.00} turned {theCrown.rotation.eulerAngles.y:0}")
+            + (Shown(aboutPopup) ? ", about open" : "");
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI and scene manager: see UnityEngine.cs.
+// The stand-in's UI and scene manager: see UnityEngine.cs.
 namespace UnityEngine.UI
 {
     public class Text : Component
@@ -13,10 +13,11 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.Load(sceneName);
+
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            Engine.Load(sceneName);
-            return new AsyncOperation();
+            LoadScene(sceneName);
+            return new();
         }
     }
 }

@@ -1,55 +1,43 @@
-// A stand-in for the Unity engine, not Unity: only the members that the Espatulas scripts and
-// their host (example/) call, and the little engine loop that the host drives. No physics, no rendering.
+// A stand-in for the Unity engine, not Unity: only what the scripts and example/ call, and the
+// engine loop that example/ drives.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using static System.Reflection.BindingFlags;
 
 namespace UnityEngine;
 
-[AttributeUsage(AttributeTargets.Field)]
 public class SerializeField : Attribute { }
 
-public struct Vector3
+public record struct Vector3(float x, float y, float z)
 {
-    public float x, y, z;
-    public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public static Vector3 right => new Vector3(1, 0, 0);
-    public static Vector3 left => new Vector3(-1, 0, 0);
-    public static Vector3 down => new Vector3(0, -1, 0);
-    public static Vector3 operator *(Vector3 v, float f) => new Vector3(v.x * f, v.y * f, v.z * f);
-    public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+    public static readonly Vector3 right = new(1, 0, 0), left = new(-1, 0, 0), down = new(0, -1, 0);
+    public static Vector3 operator *(Vector3 v, float f) => new(v.x * f, v.y * f, v.z * f);
+    public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
 }
 
-public struct Quaternion
+public record struct Quaternion(Vector3 eulerAngles)
 {
-    public Vector3 eulerAngles;
-    public static Quaternion Euler(float x, float y, float z) => new Quaternion { eulerAngles = new Vector3(x, y, z) };
+    public static Quaternion Euler(float x, float y, float z) => new(new(x, y, z));
 }
 
-public struct Color
+public record struct Color(float r, float g, float b, float a)
 {
-    public float r, g, b, a;
-    public static Color white => new Color { r = 1, g = 1, b = 1, a = 1 };
+    public static readonly Color white = new(1, 1, 1, 1);
 }
 
-public static class Time
-{
-    public static float deltaTime, fixedUnscaledTime;
-}
+public static class Time { public static float deltaTime, fixedUnscaledTime; }
 
 public static class Input
 {
-    internal static HashSet<string> held = new(), released = new();
+    internal static string[] held = [], released = [];
     public static bool GetKey(string name) => held.Contains(name);
     public static bool GetKeyUp(string name) => released.Contains(name);
 }
 
 public static class Random
 {
-    static readonly System.Random random = new();
-    public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
+    public static float Range(float min, float max) => min + (float)System.Random.Shared.NextDouble() * (max - min);
 }
 
 public static class PlayerPrefs
@@ -59,11 +47,12 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) => values[key] = value;
 }
 
-#pragma warning disable CS0660, CS0661 // Unity's == for destroyed objects; Equals stays by reference
+#pragma warning disable CS0660, CS0661 // Equals stays by reference
 public class Object
 {
     internal bool destroyed, kept;
     internal virtual bool gone => destroyed;
+    // Unity's ==: a destroyed object equals null.
     public static bool operator ==(Object a, Object b) => a is null || a.gone ? b is null || b.gone : ReferenceEquals(a, b);
     public static bool operator !=(Object a, Object b) => !(a == b);
     public static void Destroy(Object obj) => obj.destroyed = true;
@@ -76,7 +65,7 @@ public class Object
         {
             var copy = clone.Add((Component)Activator.CreateInstance(component.GetType()));
             foreach (var field in component.GetType().GetFields(Instance | Public | NonPublic))
-                if (field.IsPublic || field.IsDefined(typeof(SerializeField))) field.SetValue(copy, field.GetValue(component));
+                if (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) field.SetValue(copy, field.GetValue(component));
         }
         clone.transform.position = position;
         clone.transform.rotation = rotation;
@@ -93,10 +82,17 @@ public class GameObject : Object
     internal bool started;
     internal readonly List<Component> components = new();
     public Transform transform => (Transform)components[0];
-    public GameObject() => AddComponent<Transform>();
+
+    public GameObject()
+    {
+        AddComponent<Transform>();
+        Engine.built?.Add(this);
+    }
+
     public void SetActive(bool value) => activeSelf = value;
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
     public T AddComponent<T>() where T : Component, new() => (T)Add(new T());
+
     internal Component Add(Component component)
     {
         component.gameObject = this;
@@ -118,12 +114,11 @@ public class Transform : Component
 {
     public Vector3 position;
     public Quaternion rotation;
-    public Vector3 localPosition { get => position; set => position = value; }
+    public Vector3 localPosition => position;
     public void Translate(Vector3 translation) => position = position + translation;
     public void Rotate(Vector3 eulers) => rotation.eulerAngles = rotation.eulerAngles + eulers;
 }
 
-[Flags]
 public enum RigidbodyConstraints { FreezePosition = 1, FreezeRotationX = 2, FreezeRotationY = 4 }
 
 public class Rigidbody : Component
@@ -134,10 +129,7 @@ public class Rigidbody : Component
 
 public class Collider : Component { }
 
-public class Collision
-{
-    public GameObject gameObject;
-}
+public record Collision(GameObject gameObject);
 
 public class Animator : Component
 {
@@ -145,27 +137,26 @@ public class Animator : Component
     public void SetTrigger(string name) => fired.Add(name);
 }
 
-public class AsyncOperation
-{
-    public bool allowSceneActivation;
-}
+public class AsyncOperation { public bool allowSceneActivation; }
 
-// The engine's loop, driven by the host: the running scene's objects, scene loading and the frames.
+// The engine loop that the host drives.
 public static class Engine
 {
-    public static readonly Dictionary<string, Func<GameObject[]>> scenes = new();
+    public static readonly Dictionary<string, Action> scenes = new();
     public static readonly List<GameObject> objects = new();
+    internal static List<GameObject> built;
 
     internal static void Load(string sceneName)
     {
-        objects.ForEach(go => go.destroyed |= !go.kept);
-        objects.RemoveAll(go => go.destroyed);
-        var built = scenes[sceneName]();
-        objects.AddRange(built);
-        foreach (var go in built) Send(go, "Awake");
+        objects.RemoveAll(go => go.destroyed |= !go.kept);
+        var entered = built = new();
+        scenes[sceneName]();
+        built = null;
+        objects.AddRange(entered);
+        entered.ForEach(go => Send(go, "Awake"));
     }
 
-    // A message is a method of the scripts, private or not, called by name on each component.
+    // Calls a message, public or private, on each component.
     public static void Send(GameObject go, string message, params object[] args)
     {
         foreach (var component in go.components.ToArray())
@@ -176,8 +167,8 @@ public static class Engine
     {
         Time.deltaTime = deltaTime;
         Time.fixedUnscaledTime += deltaTime;
-        Input.released = Input.held.Except(keysHeld).ToHashSet();
-        Input.held = keysHeld.ToHashSet();
+        Input.released = Input.held.Except(keysHeld).ToArray();
+        Input.held = keysHeld;
         foreach (var go in objects.ToArray())
         {
             if (go.destroyed || !go.activeSelf) continue;
