@@ -54,6 +54,7 @@ public static class Player
         title = Add<Animator>();
         tapToDrop = Add<Animator>();
         gameOverUI = new GameObject();
+        gameOverUI.SetActive(false);
         aboutPopup = new GameObject();
         aboutPopup.SetActive(false);
         Serialize(gameOverUI.AddComponent<gameOver>(), "aboutPopup", aboutPopup);

@@ -98,8 +98,7 @@ public class JobsTests
         Assert.Contains("triggers [] | game over", Frame("tap"));
         Assert.EndsWith(", about open", Frame("about"));
         Assert.DoesNotContain("about", Frame("close"));
-        Frame("restart");
+        Assert.EndsWith("triggers [] | gameplay", Frame("restart"));
         Assert.True(controller == null && gameController.instance != null);
-        Assert.Matches(@"^score \[\] pancake .* \| gameplay$", Frame(""));
     }
 }

@@ -47,7 +47,7 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) => values[key] = value;
 }
 
-#pragma warning disable CS0660, CS0661 // Equals stays by reference
+#pragma warning disable CS0660, CS0661
 public class Object
 {
     internal bool destroyed, kept;
@@ -77,7 +77,7 @@ public class Object
 
 public class GameObject : Object
 {
-    public string tag = "Untagged";
+    public string tag;
     public bool activeSelf = true;
     internal bool started;
     internal readonly List<Component> components = new();
