@@ -83,7 +83,7 @@ public static class Player
             var lands = Math.Abs(pancake.position.x - top.position.x) <= 0.3f;
             pancake.position = lands ? new(pancake.position.x, top.position.y + 0.1f, 0) : offLimit.transform.position;
             Engine.Send(pancake.gameObject, lands ? "OnCollisionEnter" : "OnTriggerEnter", lands ? new Collision(top.gameObject) : (object)offLimit);
-            top = lands ? pancake : top;
+            if (lands) top = pancake;
         }
         return Screen();
     }
