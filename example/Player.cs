@@ -1,4 +1,4 @@
-// The start of Espatulas: it does the Unity player's part and no more, a frame of 0.1 s a typed line.
+// The start of Espatulas: the Unity player's part, a frame of 0.1 s a typed line.
 using System;
 using System.Linq;
 using UnityEngine;

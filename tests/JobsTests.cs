@@ -51,6 +51,7 @@ public class JobsTests
     public void LandingCountsSpeedsUpThrowsAStarAndFreezes()
     {
         Assert.Matches(@"^score \[1\] pancake x \S+ y 1\.10 ", Drop(0));
+        Engine.Send(top.gameObject, "OnCollisionEnter", new Collision(new() { tag = "plate" }));
         Assert.Equal(0.53, gameController.instance.pancakeVelocity, 4);
         Assert.Single(Engine.objects, go => go.transform.rotation.eulerAngles.x == -25);
         var landed = top.gameObject.GetComponent<Rigidbody>();

@@ -139,7 +139,6 @@ public class Animator : Component
 
 public class AsyncOperation { public bool allowSceneActivation; }
 
-// The engine loop that the host drives.
 public static class Engine
 {
     public static readonly Dictionary<string, Action> scenes = new();

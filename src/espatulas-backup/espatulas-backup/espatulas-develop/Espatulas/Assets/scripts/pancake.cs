@@ -79,7 +79,7 @@ public class pancake : MonoBehaviour
 
     private void OnCollisionEnter(Collision other)
     {
-        if (other.gameObject.tag == "plate" || (other.gameObject.tag == "pancake" && (!nextPancakeReady) && (!gameController.instance.GameOverActive)))
+        if ((other.gameObject.tag == "plate" || other.gameObject.tag == "pancake") && (!nextPancakeReady) && (!gameController.instance.GameOverActive))
         {
             gameController.instance.pancakeOverThePlate++;
             gameController.instance.pancakeVelocity += 0.03f;
