@@ -4,7 +4,7 @@ public class pancake : MonoBehaviour
 {
     bool fallPancake = false;
     bool goRight = true;
-    float posLlimit = 0.45f;
+    float posLimit = 0.45f;
     bool isPressing;
 
     bool nextPancakeReady;
@@ -66,12 +66,12 @@ public class pancake : MonoBehaviour
         }
 
 
-        if (this.transform.localPosition.x > posLlimit && goRight)
+        if (this.transform.localPosition.x > posLimit && goRight)
         {
             goRight = false;
         }
 
-        if(this.transform.localPosition.x < (posLlimit * -1) && !goRight)
+        if(this.transform.localPosition.x < (posLimit * -1) && !goRight)
         {
             goRight = true;
         }
