@@ -130,7 +130,7 @@ public class gameController : MonoBehaviour
     public void newHS()
     {
         cameraVelocity = 0.75f;
-        GameObject tempCrown = Instantiate(crownPrefab, new Vector3(0, lastPancakePositionY + 1.4f, 0), Quaternion.Euler(0, 0, 0));
+        Instantiate(crownPrefab, new Vector3(0, lastPancakePositionY + 1.4f, 0), Quaternion.Euler(0, 0, 0));
         cameraGoTo = lastPancakePositionY + 1.3f;
 
         highScoreTitleGO.color = Color.white;

@@ -92,11 +92,11 @@ public class pancake : MonoBehaviour
 
             if (gameController.instance.pancakeOverThePlate < 15)
             {
-                GameObject tempStarFx = Instantiate(starFxPrefab, this.transform.position, Quaternion.Euler(-25, 0, 0));
+                Instantiate(starFxPrefab, this.transform.position, Quaternion.Euler(-25, 0, 0));
             }
             else
             {
-                GameObject tempStarFx = Instantiate(starFxPrefab, this.transform.position, Quaternion.Euler(-36, 0, 0));
+                Instantiate(starFxPrefab, this.transform.position, Quaternion.Euler(-36, 0, 0));
             }
 
             
